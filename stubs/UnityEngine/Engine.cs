@@ -90,7 +90,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.inScene && g.activeInHierarchy).ToList();
 
-        static IEnumerable<MonoBehaviour> Behaviours() => Live().SelectMany(g => g.components).OfType<MonoBehaviour>();
+        static IEnumerable<MonoBehaviour> Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         // Private methods are called too, as Unity calls its messages.
         internal static void Call(Component target, string method, params object[] args)

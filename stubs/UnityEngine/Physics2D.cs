@@ -52,7 +52,7 @@ namespace UnityEngine
     {
         internal static HashSet<(CircleCollider2D, CircleCollider2D)> touching = new HashSet<(CircleCollider2D, CircleCollider2D)>();
 
-        static List<CircleCollider2D> Colliders() => Engine.Live().SelectMany(g => g.components).OfType<CircleCollider2D>().ToList();
+        static List<CircleCollider2D> Colliders() => Object.FindObjectsOfType<CircleCollider2D>().ToList();
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
             Colliders().Where(c => ((Vector2)c.transform.position - point).magnitude <= radius + c.radius).ToArray();
@@ -84,7 +84,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (Rigidbody2D body in Engine.Live().SelectMany(g => g.components).OfType<Rigidbody2D>())
+            foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
