@@ -43,8 +43,6 @@ public class Turret : MonoBehaviour
         // before use.
         layerMask = ~layerMask;
 
-        // Raycasts run every 0.05 s instead of every frame; targetCheck may lag a few frames
-        // behind enemyCollider.
         InvokeRepeating("CastRays",0f,0.05f);
     }
 
@@ -52,8 +50,6 @@ public class Turret : MonoBehaviour
     {
         if(enemyCollider != null)
         {
-            // The ray aims at the last enemy Update saw, so the line-of-sight check answers for
-            // that enemy, not for each candidate.
             targetCheck = Physics2D.Raycast(transform.position, enemyCollider.transform.position - transform.position, Mathf.Infinity, layerMask);
         }
     }
@@ -76,12 +72,12 @@ public class Turret : MonoBehaviour
 
                 if (hitCollider.CompareTag("Enemy"))
                 {
-                    // This is overwritten by every enemy in the loop, so the next raycast aims at
-                    // the last one listed, not the nearest.
                     enemyCollider = hitCollider;
 
                     if (distanceToEnemy < closestEnemy)
                     {
+                        // Each closer enemy gets its own ray, so a hidden one is never taken.
+                        CastRays();
                         // An enemy only counts as found when the latest ray hit something tagged
                         // Enemy.
                         if(targetCheck.collider != null)

@@ -196,7 +196,7 @@ public class TurretBox : MonoBehaviour
                 cost = levels[turretLevel + 1].cost;
             }
 
-
+            turretLevelText = "Lv" + (turretLevel + 2).ToString();
 
         }
         else
@@ -206,9 +206,6 @@ public class TurretBox : MonoBehaviour
             turretLevelText = "LvMAX";
         }
 
-
-        // This runs even on the max-level branch and replaces "LvMAX" with a number.
-        turretLevelText = "Lv" + (turretLevel + 2).ToString();
 
         turret.lookSpeed = levels[turretLevel].newLookSpeed;
 

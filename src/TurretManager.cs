@@ -84,6 +84,7 @@ public class TurretManager : MonoBehaviour
     public void GetClosestTurret()
     {
         turretInRange = false;
+        closestBox = null;
         float closestDistance = Mathf.Infinity;
 
         if (player != null)
@@ -105,9 +106,13 @@ public class TurretManager : MonoBehaviour
 
             }
 
+            // Gold spent since a crate raised turretInRange can leave no candidate.
+            if (closestBox == null)
+            {
+                return;
+            }
+
             selectSprite.SetActive(true);
-            // If no crate ever qualified, closestBox is still null and this throws; a stale
-            // closestBox from earlier frames is reused otherwise.
             selectSprite.transform.position = closestBox.transform.position;
             turretCanvas.transform.position = closestBox.transform.position;
 

@@ -97,6 +97,15 @@ public class StageTests : SceneTest
         Assert.Equal(10, ship.gold);
         Assert.NotNull(Object.FindObjectOfType<Turret>());
         Assert.False(manager.turretCanvas.activeSelf);
+
+        ship.gold = 1000;
+        for (int level = 1; level < 3; level++)
+        {
+            Engine.Play(0.1f);
+            manager.Buy();
+        }
+        Engine.Play(0.1f);
+        Assert.True(box.maxLevelReached);
     }
 
     [Fact]
@@ -104,8 +113,10 @@ public class StageTests : SceneTest
     {
         SaveWithSkills();
         Turret turret = PlaceTurret();
+        PlaceTarget(0, 2.8f);
+        Scenes.Add<CircleCollider2D>("Wall").transform.position = new Vector3(0, 1.4f, 0);
         PlaceTarget(3, 0).health = 1000;
-        Engine.Play(0.04f);
+        Engine.Play(0.02f);
         Assert.Equal(turret.firePoints.Select(p => p.position), Object.FindObjectsOfType<TurretProjectile>().Select(p => p.transform.position));
 
         Engine.Play(1);
