@@ -42,8 +42,6 @@ public class Turret : MonoBehaviour
         // The mask holds the layers the line-of-sight ray should pass through, so it is inverted
         // before use.
         layerMask = ~layerMask;
-
-        InvokeRepeating("CastRays",0f,0.05f);
     }
 
     private void CastRays()
