@@ -131,8 +131,6 @@ public class TurretBox : MonoBehaviour
             GameObject newTurret = Instantiate(turretPrefab, transform.position, Quaternion.identity);
             turret = newTurret.GetComponent<Turret>();
 
-            turretLevelText = "Lv" + (turretLevel + 2).ToString();
-
             turret.lookSpeed = levels[turretLevel].newLookSpeed;
 
             if (SaveManager.Instance.IsDefensiveSkillUnlocked(8))
