@@ -34,25 +34,25 @@ public class SelectedWeaponsPanel : MonoBehaviour
 
     public void UpdateAbility()
     {
-        for (int i = 0; i < abilityLocks.Length; i++)
-        {
-            abilityLocks[i].SetActive(!SaveManager.Instance.IsAbilityOwned(i));
-        }
+        ShowLocks(abilityLocks, SaveManager.Instance.IsAbilityOwned);
     }
 
     public void UpdateTower()
     {
-        for (int i = 0; i < towerLocks.Length; i++)
-        {
-            towerLocks[i].SetActive(!SaveManager.Instance.IsTowerOwned(i));
-        }
+        ShowLocks(towerLocks, SaveManager.Instance.IsTowerOwned);
     }
 
     public void ClearSaveUpdate()
     {
-        for (int i = 0; i < weaponLocks.Length; i++)
+        ShowLocks(weaponLocks, SaveManager.Instance.IsWeaponOwned);
+    }
+
+    // Lock i shows while item i is not owned.
+    static void ShowLocks(GameObject[] locks, System.Func<int, bool> isOwned)
+    {
+        for (int i = 0; i < locks.Length; i++)
         {
-            weaponLocks[i].SetActive(!SaveManager.Instance.IsWeaponOwned(i));
+            locks[i].SetActive(!isOwned(i));
         }
     }
 
